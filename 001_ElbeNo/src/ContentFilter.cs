@@ -86,8 +86,7 @@ namespace ElbeNo
 
                     // A term matches only when the character just before and just after its first
                     // occurrence is not an ASCII letter, so "ass" inside "class" is let through.
-                    // With several terms, result holds only the last matching term's verdict;
-                    // earlier hits still land in foundBlockedTerms.
+                    // The text is clean only when no term was found.
                     foreach (String term in this.blockedTerms)
                     {
                         try
@@ -121,10 +120,9 @@ namespace ElbeNo
                                 }
                                 else
                                 {
-                                    // A term at the very start has no preceding letter and must be
-                                    // flagged. Setting true here skips the end check and drops the
-                                    // hit.
-                                    result = true;
+                                    // A term at the very start has no preceding letter, so the
+                                    // end check below decides.
+                                    result = false;
                                 }
 
                               
@@ -167,7 +165,7 @@ namespace ElbeNo
 
 
                     }
-
+                    result = this.foundBlockedTerms.Count == 0;
                 }
 
             }
