@@ -445,7 +445,7 @@ namespace InstallerBase
 
             if (cmdFiles != null && cmdFiles.Count > 0)
                 foreach (FileInfo fileInfo in cmdFiles)
-                    addContentToTreeView(tvCmdFiles, getDirectoryPath("cmd", fileInfo.FullName), new ArrayList());
+                    addContentToTreeView(tvCmdFiles, getDirectoryPath("cmdfiles", fileInfo.FullName), new ArrayList());
             else
                 tcTabs.TabPages.Remove(tpCmdFiles);
 
@@ -689,7 +689,8 @@ namespace InstallerBase
             // Everything up to and including "\<directory>\" is stripped, and the directory must
             // be given in lower case. Example: "installer" on "C:\App\Installer\config\a.config"
             // is found at index 6, and 6 + 9 + 2 = 17 leaves "config\a.config". A path without the
-            // folder, or with it at index 0, comes back unchanged.
+            // folder, or with it at index 0, comes back unchanged. "/" separators count as "\".
+            path = path.Replace(Path.DirectorySeparatorChar, '\\');
             int remove = path.ToLower().IndexOf("\\" + directory + "\\");
 
             if (remove > 0)
