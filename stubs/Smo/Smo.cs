@@ -2,7 +2,6 @@
 // Microsoft.Data.SqlClient connection and needs a SQL Server; neither is had here. It holds only
 // the members that InstallerBase calls, and runs the scripts on the SQLite database file that the
 // connection's Data Source names, through Mono's SQLite provider.
-using System;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
