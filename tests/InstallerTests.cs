@@ -157,6 +157,9 @@ namespace Tests
         public void AppInstall_AddedCmdAndSqlRun_ConfigAndContentAreCopied_StateIsSaved()
         {
             writeAppFolder("web01_app.config");
+            byte[] logo = { 0x89, 0x50, 0x4E, 0x47, 0xFF, 0x00, 0xD8 };
+            File.WriteAllBytes(dir + "Installer/customContent/site/logo.png", logo);
+            write("content/site/logo.png", "old logo");
 
             IDictionary state = install(installer("targetDir=" + dir, "ComputerName=web01"), form =>
             {
@@ -171,6 +174,7 @@ namespace Tests
             Assert.Contains("<!-- " + dir + "Installer\\config\\web01_app.config -->", appConfig);
             Assert.Contains("value=\"web01_app.config\"", appConfig);
             Assert.Equal("read me", File.ReadAllText(dir + "content/site/readme.txt"));
+            Assert.Equal(logo, File.ReadAllBytes(dir + "content/site/logo.png"));
             Assert.Equal(2, countRows(dir + "app.db"));
             waitFor(dir + "cmd.out");
             Assert.True(File.Exists(dir + "cmd.out"));

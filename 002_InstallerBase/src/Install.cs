@@ -562,7 +562,7 @@ namespace InstallerBase
                             DialogResult dlgResult = System.Windows.Forms.MessageBox.Show("You can only have one config file.  You will have to remove one of your config files for a valid install");
                         }
                         childNode = foundNode;
-                        tvToAddTo.Nodes.Remove(foundNode);
+                        foundNode.Remove();
                     }
                     else
                     {
@@ -625,7 +625,7 @@ namespace InstallerBase
                 tnTopLevel.Tag = nodePaths;
             }
 
-            tnToRemove.TreeView.Nodes.Remove(tnTopLevel);
+            tnTopLevel.Remove();
 
             // This returns the shared nodePaths field itself. The next call, or a getChildNodes
             // run, clears or extends it, so callers must use the result before removing anything
@@ -978,7 +978,7 @@ namespace InstallerBase
                         {
                             // Clearing the attributes lets a read-only target be overwritten.
                             File.SetAttributes(destFile, FileAttributes.Normal);
-                            File.WriteAllText(destFile, fileContents);
+                            File.Copy(sourceFile, destFile, true);
                         }
                         else
                         {
