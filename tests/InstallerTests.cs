@@ -228,7 +228,7 @@ namespace Tests
         {
             writeAppFolder("web01_app.config");
             write("Installer/config/web01_app.config", config("Installer.windowsServiceName", "AppService"));
-            write("Installer/config/web01_service.config", config("chosen", "web01_service.config"));
+            write("Installer/config/web01_service.config", config("Installer.windowsServiceName", "AppService", "chosen", "web01_service.config"));
 
             install(installer("targetDir=" + dir, "ComputerName=web01", "SilentInstall=true"), null);
 

@@ -126,10 +126,11 @@ namespace InstallerBase
                 if (value.Length > 0)
                 {
                     windowsServiceName = value;
-                    // A non-empty name switches ConfigType to service, and that setter picks the
-                    // *_service.config file and reads its settings again. An empty value changes
-                    // nothing.
-                    ConfigType = ConfigTypes.service;
+                    // A non-empty name switches ConfigType to service once, and that setter picks
+                    // the *_service.config file and reads its settings again. An empty value
+                    // changes nothing.
+                    if (configType != ConfigTypes.service)
+                        ConfigType = ConfigTypes.service;
                 }
             }
         }
