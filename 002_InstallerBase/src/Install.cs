@@ -806,7 +806,9 @@ namespace InstallerBase
             {
                 foreach (TreeNode tn in startNode.Nodes)
                 {
-                    return findTreeNodeByText(tn, treeNodeText, includeChildNodes);
+                    TreeNode foundNode = findTreeNodeByText(tn, treeNodeText, includeChildNodes);
+                    if (foundNode != null)
+                        return foundNode;
                 }
             }
             return null;
