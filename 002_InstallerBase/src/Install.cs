@@ -1004,8 +1004,8 @@ namespace InstallerBase
 
         private string getFileContents(string configFile)
         {
-            StreamReader fileReader = new StreamReader(configFile);
-            return fileReader.ReadToEnd();
+            using (StreamReader fileReader = new StreamReader(configFile))
+                return fileReader.ReadToEnd();
         }
 
         private string executeCmd(string cmdName)
