@@ -301,7 +301,7 @@ namespace Tests
             Assert.True(File.Exists(dir + "app.out"));
         }
 
-        // Needs the InstallUtil stand-in linked where MONO_IOMAP maps the Windows path (README).
+        // Needs the InstallUtil stand-in linked into the runtime's directory (README).
         [Fact]
         public void UninstallRunsInstallUtilOnTheServiceExe()
         {

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Configuration.Install;
+using System.IO;
+using System.Runtime.InteropServices;
 
 namespace InstallerBase
 {
@@ -47,16 +49,18 @@ namespace InstallerBase
         {
             try
             {
-                Process myProcess = new Process();
-
-                myProcess.StartInfo.FileName = "C:\\WINDOWS\\microsoft.net\\Framework\\v2.0.50727\\InstallUtil";
-                // The "/u" switch asks the installation utility to uninstall; the path is quoted
-                // so a target directory containing spaces stays one argument.
-                myProcess.StartInfo.Arguments = "/u \"" + installDirectory + "\\" + windowsServiceExeName + "\"";
-                myProcess.Start();
-                // Written as soon as the process starts, without waiting for it to finish, so this
-                // entry does not confirm the service was removed.
-                EventLog.WriteEntry("Uninstalled Service", installDirectory + "\\" + windowsServiceExeName);
+                using (Process myProcess = new Process())
+                {
+                    // The installation utility of the framework this installer runs on.
+                    myProcess.StartInfo.FileName = Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "InstallUtil");
+                    // The "/u" switch asks the installation utility to uninstall; the path is
+                    // quoted so a target directory containing spaces stays one argument.
+                    myProcess.StartInfo.Arguments = "/u \"" + installDirectory + "\\" + windowsServiceExeName + "\"";
+                    myProcess.Start();
+                    // Removal goes on only once the utility has finished with the service.
+                    myProcess.WaitForExit();
+                    EventLog.WriteEntry("Uninstalled Service", installDirectory + "\\" + windowsServiceExeName);
+                }
             }
             catch (Exception ex)
             {
