@@ -72,7 +72,7 @@ namespace ElbeNo
         public Boolean CheckContents(string textToCheck)
         {
             // Returns true when the text is clean; empty or whitespace-only text is always clean.
-            // A null text or null term list is logged and reported as clean.
+            // A null text or null term list is logged and reported as not clean.
             bool result = true;
 
             try
@@ -171,6 +171,7 @@ namespace ElbeNo
             }
             catch (Exception ex)
             {
+                result = false;
                 EventLog.WriteEntry("Bastet - CheckContents", ex.Message);
             }
 
