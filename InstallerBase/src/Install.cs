@@ -409,8 +409,6 @@ namespace InstallerBase
 
             if(getChildren)
             {
-                ArrayList childFiles = new ArrayList();
-                
                 foreach(DirectoryInfo childDirectory in parentDirectory.GetDirectories())
                 {
                     files.AddRange(getFiles(childDirectory, true));
@@ -560,7 +558,7 @@ namespace InstallerBase
                     {
                         if (foundNode.Text.ToLower() == "config")
                         {
-                            DialogResult dlgResult = System.Windows.Forms.MessageBox.Show("You can only have one config file.  You will have to remove one of your config files for a valid install");
+                            MessageBox.Show("You can only have one config file.  You will have to remove one of your config files for a valid install");
                         }
                         childNode = foundNode;
                         foundNode.Remove();
@@ -622,7 +620,7 @@ namespace InstallerBase
                 // Remove finds the source tree again, so tree names and the text tests in
                 // applyFinalSettings must stay in step.
                 nodePaths.Add(tnToRemove.TreeView.Name.Substring(2) + "\\" + tnToRemove.FullPath);
-                TreeNodeCollection tnChildNodes = getChildNodes(tnToRemove);
+                getChildNodes(tnToRemove);
                 tnTopLevel.Tag = nodePaths;
             }
 

@@ -60,7 +60,7 @@ namespace InstallerBase
         {
             try
             {
-                Commit commit = new Commit(this.Context);
+                new Commit(this.Context);
             }
             catch (Exception ex)
             {
@@ -78,7 +78,7 @@ namespace InstallerBase
         {
             try
             {
-                Uninstall uninstall = new Uninstall(this.Context);
+                new Uninstall(this.Context);
             }
             catch (Exception ex)
             {
