@@ -15,7 +15,7 @@ namespace InstallerBase
         private string exeName = "";
         private string exePath = "";
 
-        public Commit(System.Configuration.Install.InstallContext installContext)
+        public Commit(InstallContext installContext)
         {
             // Failures are logged to the event log and never rethrown, so a failed launch cannot
             // undo a committed install.
@@ -30,7 +30,7 @@ namespace InstallerBase
             }
         }
 
-        public void init(System.Configuration.Install.InstallContext installContext)
+        public void init(InstallContext installContext)
         {
             try
             {
@@ -42,7 +42,7 @@ namespace InstallerBase
             }
         }
 
-        private void getCustomActionVariables(System.Configuration.Install.InstallContext installContext)
+        private void getCustomActionVariables(InstallContext installContext)
         {
             try
             {
@@ -78,12 +78,12 @@ namespace InstallerBase
                     // example, "App" becomes "<folder>\App.exe". A name with a backslash is used
                     // as given, because exePath stays "".
                     if (!exeName.Contains("\\"))
-                        exePath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\";
+                        exePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\";
 
-                    System.Diagnostics.Process.Start(exePath + exeName);
+                    Process.Start(exePath + exeName);
                 }
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 EventLog.WriteEntry("Project Installer - Committed.startApp", ex.Message);
             }

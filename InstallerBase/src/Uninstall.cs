@@ -18,7 +18,7 @@ namespace InstallerBase
         private string originalConfigFilePath = "";
         private string serverName = "";
 
-        public Uninstall(System.Configuration.Install.InstallContext installContext)
+        public Uninstall(InstallContext installContext)
         {
             try
             {
@@ -36,7 +36,7 @@ namespace InstallerBase
 
         }
 
-        private void getCustomActionVariables(System.Configuration.Install.InstallContext installContext)
+        private void getCustomActionVariables(InstallContext installContext)
         {
             installDirectory = installContext.Parameters["targetDir"];
             serverName = installContext.Parameters["ComputerName"];
