@@ -260,19 +260,19 @@ namespace ElbeNo
         {
             try
             {
-                string[] temp = new string[0];
+                string[] lines = new string[0];
                 if (File.Exists(path))
                 {
-                    temp = File.ReadAllLines(path);
+                    lines = File.ReadAllLines(path);
                 }
 
                 // Stored hits are always decrypted; a plain-text file ends up in the catch and
                 // leaves the list empty.
-                if (temp != null && temp.Length > 0)
+                if (lines != null && lines.Length > 0)
                 {
 
-                    temp = Encryption.Decrypt(temp);
-                    this.foundBlockedTerms = new ArrayList(temp);
+                    lines = Encryption.Decrypt(lines);
+                    this.foundBlockedTerms = new ArrayList(lines);
                 }
             }
             catch (Exception ex)
@@ -290,17 +290,17 @@ namespace ElbeNo
         {
             try
             {
-                string[] temp = new string[0];
+                string[] lines = new string[0];
                 if (File.Exists(path))
                 {
-                    temp = File.ReadAllLines(path);
+                    lines = File.ReadAllLines(path);
                 }
 
-                if (temp != null && temp.Length > 0)
+                if (lines != null && lines.Length > 0)
                 {
 
                     // The decrypted sites are kept only in a local and then dropped.
-                    temp = Encryption.Decrypt(temp);
+                    lines = Encryption.Decrypt(lines);
                 }
             }
             catch (Exception ex)
