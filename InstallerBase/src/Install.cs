@@ -549,9 +549,9 @@ namespace InstallerBase
 
                     if (foundNode == null)
                     {
-                        TreeNode tnTemp = findChildNode(parentNode, splitPath[i]);
-                        if (tnTemp != null)
-                            foundNode = tnTemp;
+                        TreeNode foundChild = findChildNode(parentNode, splitPath[i]);
+                        if (foundChild != null)
+                            foundNode = foundChild;
                     }
 
                     if (foundNode != null)
@@ -607,7 +607,6 @@ namespace InstallerBase
             // selected node goes with it. Example: customcontent > sub > a.txt alone climbs to
             // "customcontent"; with b.txt beside a.txt it stops at a.txt.
             TreeNode tnTopLevel = getTopLevelNode(tnToRemove, 1);
-            ArrayList arrToReturn = new ArrayList();
 
             if (tnTopLevel.Text == "tvFinalConfig")
                 tnTopLevel = tnTopLevel.FirstNode;
@@ -815,17 +814,17 @@ namespace InstallerBase
         private TreeNode findChildNode(TreeNode parentNode, string NodeToFind)
         {
             // Searches direct children only, ignoring case.
-            TreeNode nTemp = null;
+            TreeNode foundNode = null;
 
             foreach (TreeNode tn in parentNode.Nodes)
             {
                 if (tn.Text.ToLower() == NodeToFind.ToLower())
                 {
-                    nTemp = tn;
+                    foundNode = tn;
                     break;
                 }
             }
-            return nTemp;
+            return foundNode;
         }
 
         private TabPage getTabPageByText(string tabText)
